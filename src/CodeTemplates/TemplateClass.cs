@@ -1,0 +1,6 @@
+namespace Game.CodeTemplates
+{
+    public class TemplateClass
+    {
+    }
+}

@@ -1,0 +1,28 @@
+namespace Game.Managers {
+using Game.Domots;
+using Game.Utils;
+using Game.Events;
+using UnityEngine;
+using Game.Controllers;
+
+
+public class DebugManager : Singleton<DebugManager> {
+
+	// PRIVATE ATTRIBUTES //////////////////////////////////////////////////////////////////////////
+	[SerializeField]
+	private bool _pause;
+
+	// LIFECYCLE ///////////////////////////////////////////////////////////////////////////////////
+
+	private void Awake()
+	{
+		base.Awake();
+	}
+
+	private void Update() {
+
+
+	}
+}
+
+}
