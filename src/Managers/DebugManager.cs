@@ -1,9 +1,7 @@
 namespace Game.Managers {
-using Game.Domots;
 using Game.Utils;
 using Game.Events;
 using UnityEngine;
-using Game.Controllers;
 
 
 public class DebugManager : Singleton<DebugManager> {

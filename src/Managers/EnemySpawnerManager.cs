@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using Game.Domots;
 using Game.Utils;
 using Game.Events;
 using Game.Enemies;
@@ -320,7 +319,7 @@ public class EnemySpawnerManager : Singleton<EnemySpawnerManager> {
 
 		if (_currentEnemySpawnTime > _minSpawnTime) {
 
-			_currentEnemySpawnTime -= _minSpawnTime;
+			_currentEnemySpawnTime -= _reductionSpawnTime;
 
 		}
 

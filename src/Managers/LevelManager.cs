@@ -2,7 +2,6 @@ using UnityEngine;
 using Game.Utils;
 using Game.Player;
 using Game.Events;
-using Game.Ai;
 using Game.UI;
 
 namespace Game.Managers

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using AlleTro;
+using LabCave;
 using PMNiceJson;
 using Game.Utils;
 
@@ -23,7 +23,7 @@ namespace Game.Managers{
             Bridge.CheckIsPackageInstalled(_facebookURL);
             Bridge.CheckIsPackageInstalled(_twitterURL);
             Bridge.CheckIsPackageInstalled(_googlePlusURL);
-            getAppInfo();
+            StartCoroutine(getAppInfo());
         }
 
         public bool FacebookInstalled{

@@ -170,42 +170,42 @@ public class Store1ScreenController : ScreenController {
 	#region UI Events
 
 	private void OnSettingsDown () {
-		AudioManager.Instance.Play (GlobalConstants.Audio.Button, doNotPlayIfPlaying: false, preference: AudioManager.Line.Second);
+		AudioManager.Instance.Play (GlobalConstants.Audio.Button, false, AudioManager.Line.Second);
 		ScreenManager.Instance.Show<SettingsScreenController> ();
 	}
 
 	private void OnContinueDown () {
-		AudioManager.Instance.Play (GlobalConstants.Audio.Button, doNotPlayIfPlaying: false, preference: AudioManager.Line.Second);
+		AudioManager.Instance.Play (GlobalConstants.Audio.Button, false, AudioManager.Line.Second);
 		UtilsManager.Instance.ExecuteDelay (ScreenManager.Instance.ChangeScreen<Store2ScreenController>, .1f);
 	}
 
 	private void OnBuyNormalWeapon () {
-		AudioManager.Instance.Play (GlobalConstants.Audio.Button, doNotPlayIfPlaying: false, preference: AudioManager.Line.Second);
+		AudioManager.Instance.Play (GlobalConstants.Audio.Button, false, AudioManager.Line.Second);
 		ShopManager.Instance.Buy (ItemType.WEAPON, ItemUnlockType.NORMAL);
 	}
 
 	private void OnBuyAdWeapon () {
-		AudioManager.Instance.Play (GlobalConstants.Audio.Button, doNotPlayIfPlaying: false, preference: AudioManager.Line.Second);
+		AudioManager.Instance.Play (GlobalConstants.Audio.Button, false, AudioManager.Line.Second);
 		ShopManager.Instance.Buy (ItemType.WEAPON, ItemUnlockType.AD);
 	}
 
 	private void OnInAppAdWeapon () {
-		AudioManager.Instance.Play (GlobalConstants.Audio.Button, doNotPlayIfPlaying: false, preference: AudioManager.Line.Second);
+		AudioManager.Instance.Play (GlobalConstants.Audio.Button, false, AudioManager.Line.Second);
 		ShopManager.Instance.Buy (ItemType.WEAPON, ItemUnlockType.INAPP);
 	}
 
 	private void OnBuyNormalGrenades () {
-		AudioManager.Instance.Play (GlobalConstants.Audio.Button, doNotPlayIfPlaying: false, preference: AudioManager.Line.Second);
+		AudioManager.Instance.Play (GlobalConstants.Audio.Button, false, AudioManager.Line.Second);
 		ShopManager.Instance.Buy (ItemType.GRENADES, ItemUnlockType.NORMAL);
 	}
 
 	private void OnBuyAdGrenades () {
-		AudioManager.Instance.Play (GlobalConstants.Audio.Button, doNotPlayIfPlaying: false, preference: AudioManager.Line.Second);
+		AudioManager.Instance.Play (GlobalConstants.Audio.Button, false, AudioManager.Line.Second);
 		ShopManager.Instance.Buy (ItemType.GRENADES, ItemUnlockType.AD);
 	}
 
 	private void OnInAppAdGrenades () {
-		AudioManager.Instance.Play (GlobalConstants.Audio.Button, doNotPlayIfPlaying: false, preference: AudioManager.Line.Second);
+		AudioManager.Instance.Play (GlobalConstants.Audio.Button, false, AudioManager.Line.Second);
 		ShopManager.Instance.Buy (ItemType.GRENADES, ItemUnlockType.INAPP);
 	}
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using Game.Managers;
 using Game.Utils;
 using UnityEngine.UI;
-using InApps;
 
 namespace Game.UI
 {
