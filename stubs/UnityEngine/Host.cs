@@ -163,6 +163,7 @@ namespace UnityEngine
         static void Frame()
         {
             Time.Advance(FrameTime);
+            Input.BeginFrame();
             List<Action> due = _later;
             _later = new List<Action>();
             foreach (Action a in due)
@@ -256,6 +257,7 @@ namespace UnityEngine
             GuiLabels.Clear();
             QuitRequested = false;
             Time.Reset();
+            Input.BeginFrame();
             Input.EndFrame();
             PlayerPrefs.Clear();
             AudioListener.pause = false;

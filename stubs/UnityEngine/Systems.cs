@@ -50,7 +50,8 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> _up = new HashSet<KeyCode>(), _next = new HashSet<KeyCode>();
         internal static void Release(KeyCode key) { _next.Add(key); }
-        internal static void EndFrame() { _up.Clear(); _up.UnionWith(_next); _next.Clear(); }
+        internal static void BeginFrame() { _up.UnionWith(_next); _next.Clear(); }
+        internal static void EndFrame() { _up.Clear(); }
         public static bool GetKeyUp(KeyCode key) { return _up.Contains(key); }
     }
 
