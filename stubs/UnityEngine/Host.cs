@@ -15,7 +15,7 @@ namespace UnityEngine
         public const float FrameTime = 1f / 60f;
 
         static readonly List<GameObject> _objects = new List<GameObject>();
-        static List<Action> _later = new List<Action>();
+        static List<Action> _later = new List<Action>(), _pointer = new List<Action>();
         static readonly HashSet<(Collider, Collider)> _touching = new HashSet<(Collider, Collider)>();
         static readonly Dictionary<(Type, string), MethodInfo> _messages = new Dictionary<(Type, string), MethodInfo>();
         static int _loading;
@@ -166,14 +166,16 @@ namespace UnityEngine
             Input.BeginFrame();
             List<Action> due = _later;
             _later = new List<Action>();
+            foreach (Behaviour b in Live())
+                if (!b.started && b.isActiveAndEnabled) { b.started = true; Send(b, "Start"); }
+
+            due.AddRange(_pointer);
+            _pointer.Clear();
             foreach (Action a in due)
             {
                 try { a(); }
                 catch (Exception e) { Error(null, e); }
             }
-
-            foreach (Behaviour b in Live())
-                if (!b.started && b.isActiveAndEnabled) { b.started = true; Send(b, "Start"); }
 
             Triggers();
             Each("Update");
@@ -219,14 +221,15 @@ namespace UnityEngine
         }
 
         // ---------- input and application ----------
+        // Pointer events reach the button in the next frame, after the Starts, as Unity's event system does.
         public static void Down(GameObject button)
         {
-            foreach (IPointerDownHandler h in button.GetComponents<IPointerDownHandler>()) h.OnPointerDown(new PointerEventData());
+            _pointer.Add(() => { foreach (IPointerDownHandler h in button.GetComponents<IPointerDownHandler>()) h.OnPointerDown(new PointerEventData()); });
         }
 
         public static void Up(GameObject button)
         {
-            foreach (IPointerUpHandler h in button.GetComponents<IPointerUpHandler>()) h.OnPointerUp(new PointerEventData());
+            _pointer.Add(() => { foreach (IPointerUpHandler h in button.GetComponents<IPointerUpHandler>()) h.OnPointerUp(new PointerEventData()); });
         }
 
         public static void KeyUp(KeyCode key) { Input.Release(key); }
@@ -250,6 +253,7 @@ namespace UnityEngine
             foreach (GameObject g in _objects) { g.destroyed = true; foreach (Component c in g.Components) c.destroyed = true; }
             _objects.Clear();
             _later.Clear();
+            _pointer.Clear();
             _touching.Clear();
             _loading = 0;
             Lines.Clear();
