@@ -38,7 +38,6 @@ namespace LabCave
         public static Dialog Current { get; private set; }
 
         public string Title { get; }
-        public string Message { get; }
         public string Yes { get; }
         public string No { get; }
 
@@ -51,7 +50,6 @@ namespace LabCave
         Dialog(string title, string message, string yes, string no)
         {
             Title = title;
-            Message = message;
             Yes = yes;
             No = no;
         }
@@ -229,33 +227,19 @@ namespace LabCave
             Log("RetrieveProducDetails");
             Host.Later(() =>
             {
-                bool ok = LoadCatalogue();
-                _detailsRetrieved = ok;
-                OnRetrieveProductFinished?.Invoke(ok);
+                LoadCatalogue();
+                _detailsRetrieved = true;
+                OnRetrieveProductFinished?.Invoke(true);
             });
         }
 
-        static bool LoadCatalogue()
+        static void LoadCatalogue()
         {
+            var options = new JsonSerializerOptions { PropertyNameCaseInsensitive = true };
             string path = Path.Combine(AppContext.BaseDirectory, ProductsFile);
-            _catalogue.Clear();
-            try
+            foreach (CatalogueEntry entry in JsonSerializer.Deserialize<List<CatalogueEntry>>(File.ReadAllText(path), options))
             {
-                var options = new JsonSerializerOptions { PropertyNameCaseInsensitive = true };
-                List<CatalogueEntry> entries = JsonSerializer.Deserialize<List<CatalogueEntry>>(File.ReadAllText(path), options);
-                foreach (CatalogueEntry entry in entries ?? new List<CatalogueEntry>())
-                {
-                    if (entry.Id != null)
-                    {
-                        _catalogue[entry.Id] = new ProductTemplate(entry.Id, entry.Price, entry.CurrencyCode, entry.LocalizedPrice);
-                    }
-                }
-                return true;
-            }
-            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is JsonException)
-            {
-                Host.Print("Bridge: product catalogue " + path + " not readable: " + e.Message);
-                return false;
+                _catalogue[entry.Id] = new ProductTemplate(entry.Id, entry.Price, entry.CurrencyCode, entry.LocalizedPrice);
             }
         }
 

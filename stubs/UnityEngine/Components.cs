@@ -167,14 +167,14 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public Material sharedMaterial;
-        [NonSerialized] Material _instance;
+        Material _material;
+        [NonSerialized] bool _own;
 
-        // Like Unity, the first use gives this renderer its own copy of the shared material.
+        // Like Unity, the first use gives each renderer (each clone too) its own copy of the material.
         public Material material
         {
-            get { if (_instance == null) _instance = sharedMaterial == null ? new Material() : new Material(sharedMaterial); return _instance; }
-            set { _instance = value; }
+            get { if (!_own) { _material = _material == null ? new Material() : new Material(_material); _own = true; } return _material; }
+            set { _material = value; _own = true; }
         }
     }
 
@@ -196,8 +196,6 @@ namespace UnityEngine
         }
 
         public void SetPixel(int x, int y, Color color) { _pixels[y * width + x] = color; }
-        public Color GetPixel(int x, int y) { return _pixels[y * width + x]; }
-        public void Apply() { }
 
         public byte[] EncodeToPNG()
         {

@@ -42,14 +42,6 @@ namespace UnityEngine
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
         public override string ToString() { return name; }
 
-        public static void Destroy(Object o)
-        {
-            GameObject go = o as GameObject;
-            if (go != null) go.DestroyTree();
-            else if (o is Component) ((Component)o).gameObject.RemoveComponent((Component)o);
-            else if (!ReferenceEquals(o, null)) o.destroyed = true;
-        }
-
         public static T Instantiate<T>(T original) where T : Object { return Instantiate(original, null); }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
@@ -79,8 +71,6 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
         public GameObject gameObject { get { return this; } }
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] components)
         {
@@ -135,26 +125,6 @@ namespace UnityEngine
         {
             c.Attach(this);
             _components.Add(c);
-        }
-
-        internal void RemoveComponent(Component c)
-        {
-            Behaviour b = c as Behaviour;
-            if (b != null && b.awake && b.enabled && activeInHierarchy) Host.Send(b, "OnDisable");
-            _components.Remove(c);
-            c.destroyed = true;
-        }
-
-        internal void DestroyTree()
-        {
-            if (destroyed) return;
-            if (activeInHierarchy && InScene) Host.Deactivate(this);
-            foreach (GameObject g in Tree().ToList())
-            {
-                g.destroyed = true;
-                foreach (Component c in g._components) c.destroyed = true;
-            }
-            transform.SetParent(null);
         }
 
         public Component GetComponent(Type type)
@@ -265,7 +235,6 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopAllCoroutines() { foreach (Coroutine c in coroutines) c.done = true; coroutines.Clear(); }
     }
 
@@ -337,8 +306,6 @@ namespace UnityEngine
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
-        public Transform Find(string n) { return children.FirstOrDefault(c => c.name == n); }
-
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
             Vector3 p = position;
@@ -370,7 +337,6 @@ namespace UnityEngine
         }
 
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } set { _localRotation = Quaternion.Euler(value); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * p; }

@@ -112,8 +112,6 @@ namespace UnityEngine
             return m;
         }
 
-        internal static bool Has(Component c, string name) { return c is MonoBehaviour && Find(c.GetType(), name) != null; }
-
         internal static void Send(Component c, string name, params object[] args)
         {
             if (!(c is MonoBehaviour) || c.destroyed) return;

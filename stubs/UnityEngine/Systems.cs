@@ -16,19 +16,15 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static int frameCount { get; private set; }
         public static float timeScale = 1;
 
         internal static void Advance(float frame)
         {
             deltaTime = frame * timeScale;
             time += deltaTime;
-            unscaledTime += frame;
-            frameCount++;
         }
 
-        internal static void Reset() { time = deltaTime = unscaledTime = 0; frameCount = 0; timeScale = 1; }
+        internal static void Reset() { time = deltaTime = 0; timeScale = 1; }
     }
 
     public static class Screen
@@ -44,7 +40,7 @@ namespace UnityEngine
         public static void Quit() { Host.Print("Application.Quit"); Host.Quit(); }
     }
 
-    public enum KeyCode { None, Escape, Space, Return }
+    public enum KeyCode { None, Escape }
 
     public static class Input
     {
@@ -58,8 +54,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Host.Print(message == null ? "Null" : message.ToString()); }
-        public static void LogWarning(object message) { Log(message); }
-        public static void LogError(object message) { Log(message); }
     }
 
     public static class PlayerPrefs
@@ -93,9 +87,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value); }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
         public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
 
         // Forgets what is in memory, so the next read loads the file again.
@@ -114,8 +105,6 @@ namespace UnityEngine
             if (systemTypeInstance == typeof(AudioClip)) return AudioClip.FromWav(path, File.ReadAllBytes(file));
             return null;
         }
-
-        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
         public static object UnloadUnusedAssets() { Host.Print("Resources.UnloadUnusedAssets"); return null; }
     }
