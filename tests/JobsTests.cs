@@ -2,7 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Game.Enemies;
 using UnityEngine;
 using UnityEngine.UI;
@@ -289,6 +293,22 @@ public class JobsTests
     [Fact]
     public void Social_ChecksInstalledApps_OpensTheAppWhenInstalled_AndLooksUpTheAppId()
     {
+        // The app-store lookup goes through http_proxy: here a local proxy that answers it.
+        var proxy = new TcpListener(IPAddress.Loopback, 0);
+        proxy.Start();
+        Task<string> lookup = Task.Run(() =>
+        {
+            using TcpClient client = proxy.AcceptTcpClient();
+            NetworkStream stream = client.GetStream();
+            var reader = new StreamReader(stream);
+            string request = reader.ReadLine();
+            while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+            string body = "{\"resultCount\":1,\"results\":[{\"trackId\":123456789}]}";
+            stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n" + body));
+            return request;
+        });
+        string offline = Environment.GetEnvironmentVariable("http_proxy");
+        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + ((IPEndPoint)proxy.LocalEndpoint).Port);
         LabCave.Bridge.InstalledPackages.Add("com.twitter.android");
         try
         {
@@ -302,18 +322,21 @@ public class JobsTests
             Assert.True(Said("Bridge.openUrl(twitter://user?user_id=1000000003)"));
             Assert.True(Said("Bridge.openUrl(https://www.facebook.com/ExampleStudioC)"));
             Assert.True(Said("Bridge.openUrl(https://plus.google.com/100000000000000000003)"));
-            Assert.True(Said("WWW http://itunes.apple.com/lookup?bundleId=com.example.sniper.free"));
-            for (int i = 0; i < 500 && !Said("Failed on UIRateUS") && !Said("trackID"); i++)
+            Assert.True(lookup.Wait(10000));
+            Assert.Equal("GET http://itunes.apple.com/lookup?bundleId=com.example.sniper.free HTTP/1.1", lookup.Result);
+            for (int i = 0; i < 500 && !Said("trackID"); i++)
             {
                 Thread.Sleep(20);
                 Host.Step();
             }
-            Assert.True(Said("Failed on UIRateUS") || Said("trackID"));
+            Assert.True(Said("trackID: 123456789"));
             Assert.Empty(Host.Errors);
         }
         finally
         {
             LabCave.Bridge.InstalledPackages.Remove("com.twitter.android");
+            Environment.SetEnvironmentVariable("http_proxy", offline);
+            proxy.Stop();
         }
     }
 
