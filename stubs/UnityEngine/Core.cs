@@ -266,7 +266,6 @@ namespace UnityEngine
             if (endOfFrame) return false;
             if (waitingOn is WaitForSeconds) return Time.time >= resumeAt;
             if (waitingOn is WWW) return ((WWW)waitingOn).isDone;
-            if (waitingOn is Coroutine) return ((Coroutine)waitingOn).done;
             return true;
         }
 
@@ -294,17 +293,16 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
         [NonSerialized] Transform _parent;
         [NonSerialized] Vector3 _localPosition = Vector3.zero;
         [NonSerialized] Quaternion _localRotation = Quaternion.identity;
 
-        public Transform parent { get { return _parent; } set { SetParent(value, true); } }
+        public Transform parent { get { return _parent; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
