@@ -11,7 +11,7 @@ public class ShopTests
     const string Prefix = "com.om.fps.soldier.sniper.strike.";
 
     [Fact]
-    public void AdUnlock_LastsAcrossLaunches_AndOnceExpiredTryAgainFallsBackToNormal()
+    public void AdUnlock_LastsAcrossLaunches_AndOnceExpiredTryAgainOrMainMenuFallsBackToNormal()
     {
         Launch(true, () => PlayerPrefs.SetInt("TutorialDone", 1));
         Run(1);
@@ -38,6 +38,24 @@ public class ShopTests
         Run(0.1f); // the player sees it
         Tap("tryAgain");
         Run(0.3f);
+        Assert.Equal("20", Text("HUD/bullets"));
+        Assert.Equal("weaponNormal", View("HUD/weaponIcon").GetComponent<Image>().sprite.name);
+
+        // Unlocked again by Main menu, it runs out in the store: the way back keeps NORMAL too.
+        Assert.True(Until(() => Shown("Death"), 90));
+        Run(0.1f);
+        Tap("mainMenu");
+        Run(0.3f);
+        Tap("buyAdWeapon");
+        Run(0.2f);
+        Assert.True(Shown("Store1/buyAdWeaponSelected"));
+        PlayerPrefs.SetString(GlobalConstants.Persistence.NextWeaponLockDate, DateTime.Now.AddSeconds(-1).ToString("o"));
+        Run(0.1f);
+        Assert.True(Shown("Store1/buyNormalWeaponSelected") && Shown("Store1/buyAdWeaponAdIcon"));
+        Tap("continue");
+        Run(0.5f);
+        Tap("continue");
+        Run(0.5f);
         Assert.Equal("20", Text("HUD/bullets"));
         Assert.Equal("weaponNormal", View("HUD/weaponIcon").GetComponent<Image>().sprite.name);
     }

@@ -61,7 +61,8 @@ namespace Game.Managers
 
         /// <summary>
         /// Whether the variant is owned: NORMAL always, AD while its unlock runs, INAPP once
-        /// bought. With select, an owned variant is also selected.
+        /// bought. With select, an owned variant is also selected. A selected AD variant whose
+        /// unlock no longer runs falls back to NORMAL.
         /// </summary>
         public bool CheckBought(ItemType type, ItemUnlockType unlock, bool select)
         {
@@ -73,6 +74,10 @@ namespace Game.Managers
                     break;
                 case ItemUnlockType.AD:
                     bought = PlayerPrefs.GetInt(GetAdLockKey(type), 0) == 1 && DateTime.Now < GetLockDate(type);
+                    if (!bought && IsSelected(type, ItemUnlockType.AD))
+                    {
+                        Select(type, ItemUnlockType.NORMAL);
+                    }
                     break;
                 case ItemUnlockType.INAPP:
                     bought = PlayerPrefs.GetInt(GetInAppLockKey(type), 0) == 1;
