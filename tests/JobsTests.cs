@@ -364,7 +364,7 @@ public class JobsTests
     [Fact]
     public void Instagram_SharesTheImageAsAPng_AndReportsSuccess()
     {
-        string dir = Path.Combine(Path.GetTempPath(), "sniper-tests-share");
+        string dir = Path.Combine(Path.GetTempPath(), "sniper-tests-share-" + Environment.ProcessId);
         if (Directory.Exists(dir))
             Directory.Delete(dir, true);
         Environment.SetEnvironmentVariable("STUB_SHARE_DIR", dir);
@@ -390,12 +390,17 @@ public class JobsTests
     [Fact]
     public void SmallComponents_FitTheGrid_PickTheBackground_TurnTheSky_AndFadeInRobots()
     {
-        Launch();
-        Run(0.5f);
+        Screen.SetResolution(1136, 640); // an iPhone5
+        try
+        {
+            Launch();
+            Run(0.5f);
+        }
+        finally { Screen.SetResolution(1920, 1080); }
         Vector2 cell = View("Store1/grid").GetComponent<GridLayoutGroup>().cellSize;
-        Assert.Equal((1920 - 80 - 40) / 3f, cell.x, 1);
-        Assert.Equal((1080 - 300 - 20) / 2f, cell.y, 1);
-        Assert.Equal("storeIpad", View("Store1/background").GetComponent<Image>().sprite.name);
+        Assert.Equal((1136 - 80 - 40) / 3f, cell.x, 1);
+        Assert.Equal((640 - 300 - 20) / 2f, cell.y, 1);
+        Assert.Equal("storeIphone", View("Store1/background").GetComponent<Image>().sprite.name);
         float sky = RenderSettings.skybox.GetFloat("_Rotation");
         Run(1);
         Assert.Equal(sky + 6, RenderSettings.skybox.GetFloat("_Rotation"), 1);

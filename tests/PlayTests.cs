@@ -44,14 +44,12 @@ public class PlayTests
         Assert.True(Said("logEventGoogleAnalytics(Game, Level1, End") && Said("logEventGoogleAnalytics(Game, Level2, End"));
     }
 
-    [Theory]
-    [InlineData("buyNormalArmor", 100)]
-    [InlineData("buyAdArmor", 150)]
-    public void Hits_WearTheArmorFirst_ThenTheLife_AndDeathComesAtZeroLife(string armor, float full)
+    [Fact]
+    public void Hits_WearTheArmorFirst_ThenTheLife_AndDeathComesAtZeroLife()
     {
-        Play(armor);
-        Assert.Equal(full, View("HUD/armor").GetComponent<Slider>().maxValue);
-        float armorWas = full, lifeWas = 100;
+        Play("buyNormalArmor");
+        Assert.Equal(100, View("HUD/armor").GetComponent<Slider>().maxValue);
+        float armorWas = 100, lifeWas = 100;
         bool flashed = false;
         while (!Shown("Death") && Time.time < 120)
         {

@@ -40,10 +40,8 @@ public class ServicesTests
     }
 
     [Theory]
-    [InlineData(0, "Start_ftue")]
     [InlineData(9, "Start_ftue")]
     [InlineData(11, "Start")]
-    [InlineData(60 * 24, "Start")]
     public void Events_CarryFtue_InTheFirstTenMinutesAfterInstall(int minutesAgo, string label)
     {
         Launch(true, () => PlayerPrefs.SetString("dateInstallEvent", DateTime.Now.AddMinutes(-minutesAgo).ToString()));

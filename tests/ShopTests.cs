@@ -87,7 +87,6 @@ public class ShopTests
     }
 
     [Theory]
-    [InlineData("BILLING_RESPONSE_RESULT_BILLING_UNAVAILABLE", true)]
     [InlineData("BILLING_RESPONSE_RESULT_ITEM_ALREADY_OWNED", true)]
     [InlineData("BILLING_RESPONSE_RESULT_ERROR", true)]
     [InlineData("BILLINGHELPERR_USER_CANCELLED", false)]

@@ -17,7 +17,7 @@ using Xunit;
 /// </summary>
 static class World
 {
-    static readonly string Prefs = Path.Combine(Path.GetTempPath(), "sniper-tests-prefs.json");
+    static readonly string Prefs = Path.Combine(Path.GetTempPath(), "sniper-tests-prefs-" + Environment.ProcessId + ".json");
 
     /// <summary>Launches the game: fresh (no saved data) or again after quitting (saved data kept).
     /// saved, when given, writes data that earlier sessions would have saved.</summary>

@@ -15,14 +15,12 @@ namespace LabCave
     /// <summary>A store product as the billing service describes it (read from products.json).</summary>
     public class ProductTemplate
     {
-        public string Id { get; }
         public double Price { get; }
         public string CurrencyCode { get; }
         public string LocalizedPrice { get; }
 
-        public ProductTemplate(string id, double price, string currencyCode, string localizedPrice)
+        public ProductTemplate(double price, string currencyCode, string localizedPrice)
         {
-            Id = id;
             Price = price;
             CurrencyCode = currencyCode;
             LocalizedPrice = localizedPrice;
@@ -239,7 +237,7 @@ namespace LabCave
             string path = Path.Combine(AppContext.BaseDirectory, ProductsFile);
             foreach (CatalogueEntry entry in JsonSerializer.Deserialize<List<CatalogueEntry>>(File.ReadAllText(path), options))
             {
-                _catalogue[entry.Id] = new ProductTemplate(entry.Id, entry.Price, entry.CurrencyCode, entry.LocalizedPrice);
+                _catalogue[entry.Id] = new ProductTemplate(entry.Price, entry.CurrencyCode, entry.LocalizedPrice);
             }
         }
 

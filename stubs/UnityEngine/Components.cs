@@ -62,7 +62,7 @@ namespace UnityEngine
                 if (c.enabled && c.Raycast(ray, out d) && d <= best)
                 {
                     best = d;
-                    hitInfo = new RaycastHit { collider = c, distance = d, point = ray.origin + ray.direction * d };
+                    hitInfo = new RaycastHit { collider = c };
                 }
             return hitInfo.collider != null;
         }
@@ -194,8 +194,6 @@ namespace UnityEngine
             this.height = height;
             _pixels = new Color[width * height];
         }
-
-        public void SetPixel(int x, int y, Color color) { _pixels[y * width + x] = color; }
 
         public byte[] EncodeToPNG()
         {

@@ -40,7 +40,7 @@ namespace UnityEngine
         public static void Quit() { Host.Print("Application.Quit"); Host.Quit(); }
     }
 
-    public enum KeyCode { None, Escape }
+    public enum KeyCode { Escape }
 
     public static class Input
     {
@@ -82,10 +82,8 @@ namespace UnityEngine
         }
 
         public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-        public static float GetFloat(string key, float defaultValue = 0) { return Get(key, defaultValue); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value); }
         public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
 
@@ -109,7 +107,7 @@ namespace UnityEngine
         public static object UnloadUnusedAssets() { Host.Print("Resources.UnloadUnusedAssets"); return null; }
     }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperCenter }
 
     public class GUIStyleState { public Color textColor; }
 
@@ -123,7 +121,6 @@ namespace UnityEngine
     public static class GUI
     {
         public static void Label(Rect position, string text, GUIStyle style) { Host.GuiLabels.Add(text); }
-        public static void Label(Rect position, string text) { Host.GuiLabels.Add(text); }
     }
 
     public static class RenderSettings
@@ -135,7 +132,6 @@ namespace UnityEngine
     public class WWW
     {
         readonly Task<string> _request;
-        string _error;
 
         public WWW(string url)
         {
@@ -153,11 +149,10 @@ namespace UnityEngine
                 using (var client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(10) })
                     return await client.GetStringAsync(url).ConfigureAwait(false);
             }
-            catch (Exception e) { _error = e.Message; return string.Empty; }
+            catch (Exception) { return string.Empty; }
         }
 
         public bool isDone { get { return _request.IsCompleted; } }
         public string text { get { return isDone ? _request.Result : string.Empty; } }
-        public string error { get { return isDone ? _error : null; } }
     }
 }
