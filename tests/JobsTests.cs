@@ -365,8 +365,6 @@ public class JobsTests
     public void Instagram_SharesTheImageAsAPng_AndReportsSuccess()
     {
         string dir = Path.Combine(Path.GetTempPath(), "sniper-tests-share-" + Environment.ProcessId);
-        if (Directory.Exists(dir))
-            Directory.Delete(dir, true);
         Environment.SetEnvironmentVariable("STUB_SHARE_DIR", dir);
         var results = new List<InstagramPostResult>();
         Action<InstagramPostResult> add = results.Add;
@@ -384,6 +382,8 @@ public class JobsTests
         {
             AndroidInstagramManager.OnPostingCompleteAction -= add;
             Environment.SetEnvironmentVariable("STUB_SHARE_DIR", null);
+            if (Directory.Exists(dir))
+                Directory.Delete(dir, true);
         }
     }
 

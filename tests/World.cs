@@ -19,6 +19,8 @@ static class World
 {
     static readonly string Prefs = Path.Combine(Path.GetTempPath(), "sniper-tests-prefs-" + Environment.ProcessId + ".json");
 
+    static World() { AppDomain.CurrentDomain.ProcessExit += (s, e) => File.Delete(Prefs); }
+
     /// <summary>Launches the game: fresh (no saved data) or again after quitting (saved data kept).
     /// saved, when given, writes data that earlier sessions would have saved.</summary>
     public static void Launch(bool fresh = true, Action saved = null)
