@@ -106,8 +106,7 @@ namespace Game.Managers
         }
 
         /// <summary>
-        /// Locks the AD unlocks whose time ran out. An item whose AD variant was selected falls back
-        /// to NORMAL.
+        /// Locks the AD unlocks whose time ran out; CheckBought moves a selected one back to NORMAL.
         /// </summary>
         public void CheckUnlockTime()
         {
@@ -116,10 +115,6 @@ namespace Game.Managers
                 if (!CheckBought(type, ItemUnlockType.AD, false))
                 {
                     PlayerPrefs.SetInt(GetAdLockKey(type), 0);
-                    if (IsSelected(type, ItemUnlockType.AD))
-                    {
-                        Select(type, ItemUnlockType.NORMAL);
-                    }
                 }
             }
             PlayerPrefs.Save();
