@@ -51,6 +51,9 @@ public class AutoGridLayoutGroup : MonoBehaviour {
 	}
 	
 	void Update () {
+		if(_gridLayoutGroup == null || _rectTransform == null){
+			return;
+		}
 		float widthParent = transform.parent.GetComponent<RectTransform>().rect.width;
 		float heightParent = transform.parent.GetComponent<RectTransform>().rect.height;
 		float widthCells = (widthParent-2*_XSpace-_gridLayoutGroup.spacing.x*(_numberColums-1)-GetComponent<GridLayoutGroup>().padding.horizontal)/_numberColums;

@@ -8,6 +8,8 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Game.Enemies;
+using Game.Events;
+using Game.Managers;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -172,6 +174,12 @@ public class JobsTests
         Run(0.1f); // the player sees it
         Assert.False(Shown("HUD"));
         Assert.Empty(Robots);
+        // The hidden HUD no longer listens for hits; shown again, it does.
+        Image red = View("HUD/deathLeft").GetComponent<Image>();
+        red.color = new Color(1, 1, 1, 0); // as if its last flash had faded
+        EnemyController pooled = Host.Objects.Select(g => g.GetComponent<EnemyController>()).First(e => e != null);
+        EventsManager.Instance.GetEventCenter<DefaultEventsCenter>().Broadcast(DefaultEventsCenter.OnPlayerHit, pooled, new MessageWrapperFloat(10));
+        Assert.Equal(0, red.color.a);
         string score = Text("Death/score");
         Assert.NotEqual("0", score);
         Assert.Equal(score, Text("Death/highScore"));
@@ -186,6 +194,7 @@ public class JobsTests
         Assert.Equal("0", Text("HUD/score"));
         Assert.Equal(100, Value("HUD/life"));
         Assert.Equal(100, Value("HUD/armor"));
+        Assert.True(Until(() => red.color.a > 0, 90));
         Assert.True(Until(() => Shown("Death"), 90));
         Run(0.1f);
         Assert.Equal("0", Text("Death/score"));

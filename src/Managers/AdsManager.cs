@@ -185,6 +185,8 @@ public class AdsManager : Singleton<AdsManager>
 
 				LabCave.Bridge.showMessage ("Video not available", "Oops, sorry but we are out of videos. Please try again later.");
 
+				InterstitialAdDisplayListener ("incentivized_result_incomplete", tag);
+
 				Time.timeScale = 1;
 	            
 			} else if (state.Equals ("audio_starting")) {
@@ -246,6 +248,8 @@ public class AdsManager : Singleton<AdsManager>
 				UnpauseAllSounds ();
 
 				LabCave.Bridge.showMessage ("Video not available", "Oops, sorry but we are out of videos. Please try again later.");
+
+				IncentivizedAdDisplayListener ("incentivized_result_incomplete", tag);
 
 				Time.timeScale = 1;
 

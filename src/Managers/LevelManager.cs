@@ -121,15 +121,14 @@ namespace Game.Managers
         #region Records
         /// <summary>
         /// Updates the record first so this run counts. Achievement index i must line up with
-        /// StoreService.Elements. The check is strict: with points [10, 50] and a record of 50,
-        /// only index 0 unlocks.
+        /// StoreService.Elements. With points [10, 50] and a record of 50, both indexes unlock.
         /// </summary>
         public void CheckUnlockAchievement()
         {
             CheckMaxEnemiesDefeated();
             for (int i = 0; i < StoreService.achievementPoints.Count; ++i)
             {
-                if (_maxEnemiesDefeated > StoreService.achievementPoints[i])
+                if (_maxEnemiesDefeated >= StoreService.achievementPoints[i])
                 {
                     NativeManager.Instance.UnlockAchievements(StoreService.AndroidIDs[(StoreService.Elements)i]);
                 }

@@ -88,7 +88,7 @@ namespace Game.Managers
                 {
                     successAction();
                 }
-                successAction = null;
+                _initGameCenterResultAction = null;
             }
             Debug.Log("InitGameCenter - ConnectionAttemp - " + _connectionAttemps);
         }
@@ -163,8 +163,8 @@ namespace Game.Managers
         }
 
         /// <summary>
-        /// A failure leaves _isAutenticated unchanged. The flag and callback are always cleared, so
-        /// a callback runs at most once.
+        /// A failure clears _isAutenticated and its stored flag. The flag and callback are always
+        /// cleared, so a callback runs at most once.
         /// </summary>
         void onGameCenterAuth(bool resultIsSucceeded)
         {
@@ -180,6 +180,11 @@ namespace Game.Managers
                     LabCave.Bridge.showLeaderboard(StoreService.AndroidIDs[StoreService.Elements.leaderboard_score]);
                 }
                 LabCave.Bridge.loadCurrentPlayerScore(StoreService.AndroidIDs[StoreService.Elements.leaderboard_score]);
+            }
+            else
+            {
+                _isAutenticated = false;
+                PlayerPrefs.SetInt(GlobalConstants.Persistence.Connected, 0);
             }
 
             if(!_initializingLeaderboard && _initGameCenterResultAction != null)
@@ -213,13 +218,13 @@ namespace Game.Managers
                     LabCave.Bridge.reportScore(LevelManager.Instance.HighScore, StoreService.AndroidIDs[StoreService.Elements.leaderboard_score]);
                 }
 
-                // Uses >= and passes the Elements name as the achievement id. With points [10, 50]
-                // and a record of 50, both indexes unlock.
+                // Uses >= and passes the platform id of Elements i. With points [10, 50] and a record
+                // of 50, both indexes unlock.
                 for (int i = 0; i < StoreService.achievementPoints.Count; ++i)
                 {
                     if (LevelManager.Instance.MaxEnemiesDefeated >= StoreService.achievementPoints[i])
                     {
-                        LabCave.Bridge.UnlockAchievement(((StoreService.Elements)i).ToString());
+                        LabCave.Bridge.UnlockAchievement(StoreService.AndroidIDs[(StoreService.Elements)i]);
                     }
                 }
             }

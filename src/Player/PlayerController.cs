@@ -257,7 +257,10 @@ namespace Game.Player
 		//=============================================
 		private void OnPlayerHit(MonoBehaviour sender, MessageWrapper e)
 		{			
-			Damage(sender.GetComponent<EnemyController>(), ((MessageWrapperFloat) e).FloatValue);
+			if(_life > 0)
+			{
+				Damage(sender.GetComponent<EnemyController>(), ((MessageWrapperFloat) e).FloatValue);
+			}
 		}
 	}
 }

@@ -231,9 +231,10 @@ namespace Game.UI
 		
 		void OnDisable()
 		{
-			if( _cachedEnemiesEventsCenter == null && EventsManager.Instance != null)
+			if( _cachedEnemiesEventsCenter != null && EventsManager.Instance != null)
 			{
 				_cachedEnemiesEventsCenter.UnRegister(DefaultEventsCenter.OnPlayerHit, OnPlayerHit);
+				_cachedEnemiesEventsCenter = null;
 			}	
 		}
 		
