@@ -17,7 +17,7 @@ namespace Game.Enemies
         private AnimEnemyController _animEnemyController;
         [SerializeField]
 
-        private Game.UI.LifeBar _lifeBar;
+        private LifeBar _lifeBar;
         [SerializeField]
         private Type _type;
 
@@ -46,7 +46,7 @@ namespace Game.Enemies
         private float _stunTime = 1.0f;
         private float _nextAttackAvaliable;
         private float _stunRelease;
-        private Game.Events.DefaultEventsCenter _cachedEnemiesEventsCenter;
+        private DefaultEventsCenter _cachedEnemiesEventsCenter;
         private IEnumerator _dieProgress;
         private Collider _collider;
 
@@ -54,7 +54,7 @@ namespace Game.Enemies
 
         public Vector3 Forward { get { return _forward; } }
 
-        public Game.Enemies.Type Type { get { return _type; } }
+        public Type Type { get { return _type; } }
 
         public State CurrentState { get { return _currentState; } }
 
@@ -70,14 +70,14 @@ namespace Game.Enemies
                 _cachedEnemiesEventsCenter = Singleton<EventsManager>.Instance.GetEventCenter<DefaultEventsCenter>();
             }
 
-            _cachedEnemiesEventsCenter.Register(DefaultEventsCenter.OnEnemyHit, new EventHandlerSignature(OnEnemyHit));
-            _cachedEnemiesEventsCenter.Register(DefaultEventsCenter.OnPlayerThrowGrenade, new EventHandlerSignature(OnEnemyThrowGrenade));
+            _cachedEnemiesEventsCenter.Register(DefaultEventsCenter.OnEnemyHit, OnEnemyHit);
+            _cachedEnemiesEventsCenter.Register(DefaultEventsCenter.OnPlayerThrowGrenade, OnEnemyThrowGrenade);
 
         }
         void OnDisable()
         {
-            _cachedEnemiesEventsCenter.UnRegister(DefaultEventsCenter.OnEnemyHit, new EventHandlerSignature(OnEnemyHit));
-            _cachedEnemiesEventsCenter.UnRegister(DefaultEventsCenter.OnPlayerThrowGrenade, new EventHandlerSignature(OnEnemyThrowGrenade));
+            _cachedEnemiesEventsCenter.UnRegister(DefaultEventsCenter.OnEnemyHit, OnEnemyHit);
+            _cachedEnemiesEventsCenter.UnRegister(DefaultEventsCenter.OnPlayerThrowGrenade, OnEnemyThrowGrenade);
         }
 
         void Update()
@@ -206,13 +206,13 @@ namespace Game.Enemies
         {
             switch (_type)
             {
-                case Game.Enemies.Type.NORMAL:
+                case Type.NORMAL:
                     Singleton<LevelManager>.Instance.NumberNormalEnemiesEliminated++;
                     break;
-                case Game.Enemies.Type.FAST:
+                case Type.FAST:
                     Singleton<LevelManager>.Instance.NumberFastEnemiesEliminated++;
                     break;
-                case Game.Enemies.Type.HEAVY:
+                case Type.HEAVY:
                     Singleton<LevelManager>.Instance.NumberHeavyEnemiesEliminated++;
                     break;
             }

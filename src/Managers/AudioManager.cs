@@ -145,11 +145,7 @@ public class AudioManager : Singleton<AudioManager> {
 
     private void Load (string name)
 	{
-		AudioClip audio = null;
-
-		audio = Resources.Load (name, typeof(AudioClip)) as AudioClip;
-
-		_audios.Add (name, audio);
+		_audios.Add (name, Resources.Load (name, typeof(AudioClip)) as AudioClip);
 
     }
 

@@ -37,7 +37,7 @@ namespace Game.Managers{
         #region Awake
         private void Awake(){
             base.Awake();
-            _currentState = (State)(PlayerPrefs.GetInt(GlobalConstants.Persistence.TutorialDone, 0) == 1 ? State.DONE : State.NONE);
+            _currentState = PlayerPrefs.GetInt(GlobalConstants.Persistence.TutorialDone, 0) == 1 ? State.DONE : State.NONE;
         }
         #endregion
 
