@@ -71,13 +71,13 @@ namespace Game.Enemies
             }
 
             _cachedEnemiesEventsCenter.Register(DefaultEventsCenter.OnEnemyHit, OnEnemyHit);
-            _cachedEnemiesEventsCenter.Register(DefaultEventsCenter.OnPlayerThrowGrenade, OnEnemyThrowGrenade);
+            _cachedEnemiesEventsCenter.Register(DefaultEventsCenter.OnPlayerThrowGrenade, OnPlayerThrowGrenade);
 
         }
         void OnDisable()
         {
             _cachedEnemiesEventsCenter.UnRegister(DefaultEventsCenter.OnEnemyHit, OnEnemyHit);
-            _cachedEnemiesEventsCenter.UnRegister(DefaultEventsCenter.OnPlayerThrowGrenade, OnEnemyThrowGrenade);
+            _cachedEnemiesEventsCenter.UnRegister(DefaultEventsCenter.OnPlayerThrowGrenade, OnPlayerThrowGrenade);
         }
 
         void Update()
@@ -244,7 +244,7 @@ namespace Game.Enemies
             }
         }
 
-        private void OnEnemyThrowGrenade(MonoBehaviour sender, MessageWrapper e)
+        private void OnPlayerThrowGrenade(MonoBehaviour sender, MessageWrapper e)
         {
             if (_currentState == State.DYING || _currentState == State.DEAD)
             {

@@ -69,10 +69,10 @@ public class Store1ScreenController : ScreenController {
 		_settings.OnButtonDown += OnSettingsDown;
 		_buyNormalWeapon.OnButtonDown += OnBuyNormalWeapon;
 		_buyAdWeapon.OnButtonDown += OnBuyAdWeapon;
-		_buyInAppWeapon.OnButtonDown += OnInAppAdWeapon;
+		_buyInAppWeapon.OnButtonDown += OnBuyInAppWeapon;
 		_buyNormalGrenades.OnButtonDown += OnBuyNormalGrenades;
 		_buyAdGrenades.OnButtonDown += OnBuyAdGrenades;
-		_buyInAppGrenades.OnButtonDown += OnInAppAdGrenades;
+		_buyInAppGrenades.OnButtonDown += OnBuyInAppGrenades;
 		_heyzapSuite.gameObject.SetActive (false);
 		_crash.gameObject.SetActive (false);
 	}
@@ -189,7 +189,7 @@ public class Store1ScreenController : ScreenController {
 		ShopManager.Instance.Buy (ItemType.WEAPON, ItemUnlockType.AD);
 	}
 
-	private void OnInAppAdWeapon () {
+	private void OnBuyInAppWeapon () {
 		AudioManager.Instance.Play (GlobalConstants.Audio.Button, false, AudioManager.Line.Second);
 		ShopManager.Instance.Buy (ItemType.WEAPON, ItemUnlockType.INAPP);
 	}
@@ -204,7 +204,7 @@ public class Store1ScreenController : ScreenController {
 		ShopManager.Instance.Buy (ItemType.GRENADES, ItemUnlockType.AD);
 	}
 
-	private void OnInAppAdGrenades () {
+	private void OnBuyInAppGrenades () {
 		AudioManager.Instance.Play (GlobalConstants.Audio.Button, false, AudioManager.Line.Second);
 		ShopManager.Instance.Buy (ItemType.GRENADES, ItemUnlockType.INAPP);
 	}

@@ -40,10 +40,10 @@ namespace Game.UI
             _continue.OnButtonDown += OnContinueDown;
             _buyNormalHealth.OnButtonDown += OnBuyNormalHealth;
             _buyAdHealth.OnButtonDown += OnBuyAdHealth;
-            _buyInAppHealth.OnButtonDown += OnInAppAdHealth;
+            _buyInAppHealth.OnButtonDown += OnBuyInAppHealth;
             _buyNormalArmor.OnButtonDown += OnBuyNormalArmor;
             _buyAdArmor.OnButtonDown += OnBuyAdArmor;
-            _buyInAppArmor.OnButtonDown += OnInAppAdArmor;
+            _buyInAppArmor.OnButtonDown += OnBuyInAppArmor;
         }
 
         // ScreenController Overrides ////////////////////////////////////////////
@@ -201,7 +201,7 @@ namespace Game.UI
         /// <summary>
         /// Requests the in-app unlock for health.
         /// </summary>
-        void OnInAppAdHealth() {
+        void OnBuyInAppHealth() {
             AudioManager.Instance.Play(GlobalConstants.Audio.Button, false, AudioManager.Line.Second);
             ShopManager.Instance.Buy(ItemType.HEALTH, ItemUnlockType.INAPP);
         }
@@ -219,7 +219,7 @@ namespace Game.UI
         /// <summary>
         /// Requests the in-app unlock for armor.
         /// </summary>
-        void OnInAppAdArmor() {
+        void OnBuyInAppArmor() {
             AudioManager.Instance.Play(GlobalConstants.Audio.Button, false, AudioManager.Line.Second);
             ShopManager.Instance.Buy(ItemType.ARMOR, ItemUnlockType.INAPP);
         }
