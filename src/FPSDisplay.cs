@@ -33,6 +33,6 @@ public class FPSDisplay: MonoBehaviour
         }
         string text = string.Format("{0:0.0} ms ({1:0.} fps)", msec, fps);
         GUI.Label(rect, text, style);
-        GUI.Label(new Rect(rect.x, rect.y + 50, rect.width, rect.height), "1.0.0.00", style);        
+        GUI.Label(new Rect(rect.x, rect.y + 50, rect.width, rect.height), Game.BasicInfo.VersionDev, style);        
     }
 }

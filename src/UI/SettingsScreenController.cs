@@ -63,7 +63,7 @@ public class SettingsScreenController : ScreenController {
 	}
 
 	public override void UpdateValues () {
-		_version.text = "v1.0.0";
+		_version.text = "v" + BasicInfo.Version;
 		if (AudioManager.Instance.IsSoundSettings) {
 			_soundOn.SetActive (true);
 			_mute.SetActive (false);
