@@ -15,7 +15,7 @@ using UnityEngine.UI;
 using Xunit;
 using static World;
 
-/// <summary>One test a job of design §1, driven through the example's scene as a user does.</summary>
+/// <summary>One test a job, driven through the example's scene as a user does.</summary>
 public class JobsTests
 {
     const string Leaderboard = "YOUR_LEADERBOARD_ID";
